@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class EnforceChildIndex : MonoBehaviour
+{
+	public enum SetChildIndexMode
+	{
+		First, Last, Index, Fraction
+	}
+
+	public SetChildIndexMode mode;
+	public int index;
+	[Range(0, 1)]
+	public float fraction;
+
+	/// <summary>
+	/// Reapplied every LateUpdate so the position holds even after other code reorders the
+	/// siblings.
+	/// </summary>
+	void LateUpdate()
+	{
+		RefreshChildIndex();
+	}
+
+	private void RefreshChildIndex()
+	{
+		switch (mode)
+		{
+			case SetChildIndexMode.First:
+				transform.SetAsFirstSibling();
+				break;
+			case SetChildIndexMode.Last:
+				transform.SetAsLastSibling();
+				break;
+			case SetChildIndexMode.Index:
+				transform.SetSiblingIndex(index);
+				break;
+			case SetChildIndexMode.Fraction:
+				// Uses this transform's own child count: fraction 0.5 with 4 children gives index
+				// 1.
+				transform.SetSiblingIndex(Mathf.RoundToInt((fraction * transform.childCount) - 1));
+				break;
+		}
+	}
+}

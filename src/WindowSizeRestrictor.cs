@@ -1,0 +1,117 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Enforces a minimum size and an aspect range on a windowed player once resizing has been still
+/// for _applyRestrictionsDelay seconds.
+/// </summary>
+public class WindowSizeRestrictor : MonoBehaviour
+{
+	private const float kInvalidCurrChangeTime = -1f;
+
+	public int minWidth;
+
+	public int minHeight;
+
+	public bool limitAspectRatio;
+
+	public float maxAspectRatio;
+
+	public float minAspectRatio;
+
+	[SerializeField]
+	private float _applyRestrictionsDelay = 0.25f;
+
+	private float _currChangeTime = -1f;
+
+	private int _currChangeWidth;
+
+	private int _currChangeHeight;
+
+	private int _prevWidth;
+
+	private int _prevHeight;
+
+	private float timeSinceCurrChange
+	{
+		get
+		{
+			if (!(_currChangeTime >= 0f))
+			{
+				return 0f;
+			}
+			return Time.unscaledTime - _currChangeTime;
+		}
+	}
+
+	private void Start()
+	{
+		_prevWidth = Screen.width;
+		_prevHeight = Screen.height;
+	}
+
+	private void Update()
+	{
+		// Has no effect in the editor or in fullscreen.
+		if (Application.isEditor || Screen.fullScreen)
+		{
+			return;
+		}
+		int width = Screen.width;
+		int height = Screen.height;
+		if (width != _prevWidth || height != _prevHeight)
+		{
+			// Each new size restarts the wait, so the restrictions apply only after the size has
+			// stayed the same.
+			if (width != _currChangeWidth || height != _currChangeHeight)
+			{
+				_currChangeTime = Time.unscaledTime;
+				_currChangeWidth = width;
+				_currChangeHeight = height;
+			}
+			if (!(timeSinceCurrChange <= _applyRestrictionsDelay))
+			{
+				_currChangeTime = -1f;
+				ApplyRestrictions(ref width, ref height);
+				Screen.SetResolution(width, height, fullscreen: false);
+				_prevWidth = width;
+				_prevHeight = height;
+				// The event is raised two frames later, after the new resolution has taken effect.
+				StartCoroutine(DelayedTriggerEvent());
+			}
+		}
+	}
+
+	private IEnumerator DelayedTriggerEvent()
+	{
+		yield return new WaitForEndOfFrame();
+		yield return new WaitForEndOfFrame();
+		DynamicEvent.Raise("GraphicsSettingsChanged");
+	}
+
+	private void ApplyRestrictions(ref int newWidth, ref int newHeight)
+	{
+		newWidth = Mathf.Max(newWidth, minWidth);
+		newHeight = Mathf.Max(newHeight, minHeight);
+		if (!limitAspectRatio || Application.isEditor)
+		{
+			return;
+		}
+		// If the height changed more, the width is clamped to fit it. Otherwise the height is
+		// clamped to fit the width. Example: with a 4:3 to 16:9 range and a height of 900, the
+		// width becomes 1200–1600.
+		float num = Mathf.Abs(newWidth - _prevWidth);
+		if (!(num < Mathf.Abs(newHeight - _prevHeight)))
+		{
+			int num2 = Mathf.CeilToInt(minAspectRatio * (float)newHeight);
+			int num3 = Mathf.CeilToInt(maxAspectRatio * (float)newHeight);
+			newWidth = Mathf.Max(minWidth, Mathf.Clamp(newWidth, num2, num3));
+		}
+		else
+		{
+			int num4 = Mathf.CeilToInt((float)newWidth / maxAspectRatio);
+			int num5 = Mathf.FloorToInt((float)newWidth / minAspectRatio);
+			newHeight = Mathf.Max(minHeight, Mathf.Clamp(newHeight, num4, num5));
+		}
+	}
+}
