@@ -35,9 +35,9 @@ public class EnforceChildIndex : MonoBehaviour
 				transform.SetSiblingIndex(index);
 				break;
 			case SetChildIndexMode.Fraction:
-				// Uses this transform's own child count: fraction 0.5 with 4 children gives index
-				// 1.
-				transform.SetSiblingIndex(Mathf.RoundToInt((fraction * transform.childCount) - 1));
+				// Uses the parent's child count, since the index counts siblings: fraction 0.5 with
+				// 4 siblings gives index 1.
+				transform.SetSiblingIndex(Mathf.RoundToInt((fraction * transform.parent.childCount) - 1));
 				break;
 		}
 	}

@@ -22,4 +22,12 @@ public static class IEnumerableExtensions
 		}
 		return count;
 	}
+
+	/// <summary>
+	/// True for null and for a sequence with no element, a string among them.
+	/// </summary>
+	public static bool IsNullOrEmpty<T>(this IEnumerable<T> self)
+	{
+		return self == null || self.Empty();
+	}
 }
