@@ -369,22 +369,23 @@ public static class TaskExtensions
     }
 
     /// <summary>
-    /// Despite the name this checks the status once, immediately; a task that has not finished yet
-    /// is never logged.
+    /// Logs the task's fault once it has finished, whenever that is.
     /// </summary>
     public static void ContinueWithOutputFaultsToLog(this Task self)
     {
-        try
-        {
-            if (self.IsFaulted)
+        self.ContinueWith((_) => {
+            try
             {
-                Debug.LogException(self.Exception);
+                if (self.IsFaulted)
+                {
+                    Debug.LogException(self.Exception);
+                }
             }
-        }
-        catch (Exception exc)
-        {
-            Debug.LogException(exc);
-        }
+            catch (Exception exc)
+            {
+                Debug.LogException(exc);
+            }
+        });
     }
 
     /// <summary>
