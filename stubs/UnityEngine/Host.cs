@@ -69,6 +69,7 @@ namespace UnityEngine
             Debug.isDebugBuild = false;
             PlayerPrefs.DeleteAll();
             Resources.assets.Clear();
+            Analytics.Analytics.customEvents.Clear();
             GUI.drawnLabels.Clear();
             GL.drawn.Clear();
         }

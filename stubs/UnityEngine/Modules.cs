@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's UI, event system and scene modules: Graphics rebuilt into a
 // VertexHelper whose quads stay readable, ScrollRect, the pointer-over-UI state that the host
-// sets, and a scene load.
+// sets, a scene load, and Unity Analytics custom events.
 using System.Collections.Generic;
 
 namespace UnityEngine.UI
@@ -80,5 +80,25 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) => Host.LoadScene();
+    }
+}
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult
+    {
+        Ok
+    }
+
+    /// <summary>Keeps the custom events for the host to read.</summary>
+    public static class Analytics
+    {
+        public static readonly List<(string name, IDictionary<string, object> data)> customEvents = new List<(string, IDictionary<string, object>)>();
+
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            customEvents.Add((customEventName, eventData));
+            return AnalyticsResult.Ok;
+        }
     }
 }
