@@ -1,5 +1,6 @@
 using UnityEngine;
 using Utils;
+using Time = UnityEngine.Time;
 
 /// <summary>
 /// Fades an AudioSource toward a target volume and deactivates its GameObject once it is stopped

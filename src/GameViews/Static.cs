@@ -1,3 +1,4 @@
+using GameViews.Globe;
 using Utils.Debug.Views;
 
 namespace GameViews
@@ -8,5 +9,7 @@ namespace GameViews
     public static class Static
     {
         public static IDebugViewController debugViewController => UnityEngine.Object.FindObjectOfType<DebugViewController>();
+
+        public static IGlobeView globeView => UnityEngine.Object.FindObjectOfType<GlobeView>();
     }
 }

@@ -1,3 +1,6 @@
+using System.Globalization;
+using UnityEngine;
+
 namespace Utils
 {
     /// <summary>
@@ -15,6 +18,15 @@ namespace Utils
                 return target;
             }
             return current + System.Math.Sign(target - current) * maxDelta;
+        }
+    
+        /// <summary>
+        /// Reads a point written as iOS writes one: "{x, y}".
+        /// </summary>
+        public static Vector2 Vector2FromiOSString(string text)
+        {
+            string[] parts = text.Trim().TrimStart('{').TrimEnd('}').Split(',');
+            return new Vector2(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture));
         }
     }
 }

@@ -59,11 +59,11 @@ namespace GameData.Multiplayer.Parse
 					};
 
 					if (currentUserName != null) {
-						// If logout fails, loginInProgress is never cleared, and later
-						// InitiateLogin calls do nothing.
+						// A failed logout ends the sign-in, so it clears loginInProgress too.
 						ParseUser.LogOutAsync ().ContinueWith (task => {
 							if (task.IsFaulted) {
 								ParseHelpers.LogParseResponseErrors (task);
+								loginInProgress = false;
 							} else {
 								logInAction.Invoke ();
 							}
@@ -85,7 +85,7 @@ namespace GameData.Multiplayer.Parse
 			get {
 				bool ret = true;
 				try {
-					Utils.Unused (ParseUser.CurrentUser);
+					_ = ParseUser.CurrentUser;
 				} catch (Exception) {
 					ret = false;
 				}

@@ -7,14 +7,10 @@ using UnityEngine;
 using Newtonsoft.Json.Linq;
 using Parse;
 using Utils;
-using Utils.Tasks;
-using WorldBuilder;
 
 
 using GameData.Journeys;
 using GameViews.Globe;
-using GameResources;
-using GameResources.MapData;
 using DalbeVel.Utils.Tasks;
 
 namespace GameData.Multiplayer.Parse

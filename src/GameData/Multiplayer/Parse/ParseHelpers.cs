@@ -26,8 +26,7 @@ namespace GameData.Multiplayer.Parse
         }
 
         /// <summary>
-        /// Reads each inner exception's message and Parse code but keeps neither, so nothing is
-        /// logged.
+        /// Logs each inner exception's message and, for a Parse error, its code.
         /// </summary>
         public static void LogParseResponseErrors (Task parseResponse)
         {
@@ -35,10 +34,10 @@ namespace GameData.Multiplayer.Parse
                 return;
             foreach (Exception exception in parseResponse.Exception.InnerExceptions) {
                 if (exception.Message != null) {
-                    exception.Message.ToString ();
+                    Debug.LogError (exception.Message.ToString ());
                 }
                 if (exception is ParseException) {
-                    ((ParseException)exception).Code.ToString ();
+                    Debug.LogError (((ParseException)exception).Code.ToString ());
                 }
             }
         }
