@@ -30,7 +30,7 @@ namespace UnityEngine
                 return false;
             }
             Vector3 point = ray.GetPoint(distance);
-            hit = new RaycastHit { point = point, distance = distance, normal = (point - c).normalized, collider = this };
+            hit = new RaycastHit { point = point, distance = distance, collider = this };
             return true;
         }
     }
@@ -38,7 +38,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
 

@@ -110,7 +110,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         F5 = 286,
         RightShift = 303,
         LeftShift = 304,
