@@ -6,8 +6,8 @@ public abstract class DebugViewBase : MonoBehaviour, IDebugView
     public abstract string viewName { get; }
 
     /// <summary>
-    /// Holds the value OnGUI last saw, so OnViewShownValueChanged runs only when isShown differs
-    /// from it.
+    /// Holds the value OnViewShownValueChanged was last called for, so it runs only when isShown
+    /// differs from it.
     /// </summary>
     bool _wasShown = false;
     bool _isShown = false;
@@ -20,6 +20,10 @@ public abstract class DebugViewBase : MonoBehaviour, IDebugView
             // Disable unity GameObject's script component too 
             // (to avoid executing code and to save memory/resources, typical game optimization).
             enabled = value; 
+            if (isShown != _wasShown) {
+                OnViewShownValueChanged();
+                _wasShown = isShown;
+            }
         }
     }
     
@@ -45,11 +49,6 @@ public abstract class DebugViewBase : MonoBehaviour, IDebugView
 
     void OnGUI()
     {
-        if (isShown != _wasShown) {
-            OnViewShownValueChanged();
-            _wasShown = isShown;
-        }
-
         if (isShown) {
             OnViewGUI();
         }

@@ -27,7 +27,7 @@ public class DebugViewMouseInput : DebugViewBase
 	public override string viewName => "MouseInput";
 
 	/// <summary>
-	/// Listens only while the view is shown, and drops all listeners when it is hidden.
+	/// Listens only while the view is shown, and drops all listeners and its lines when it is hidden.
 	/// </summary>
 	protected override void OnViewShownValueChanged()
 	{
@@ -50,6 +50,7 @@ public class DebugViewMouseInput : DebugViewBase
 		else
 		{
 			_eventHelper.RemoveAllListeners();
+			ClearPreviousLines();
 		}
 	}
 

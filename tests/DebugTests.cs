@@ -60,6 +60,9 @@ public class DebugTests : SceneTest
         Frames(1, 0.04f);
         Frames(1, 0.02f);
         Assert.Equal("FPS: 50.00\nMax: 50.00\nMin: 25.00\nAvg: 33.33", GUI.drawnLabels.Single().text);
+        GameViews.Static.debugViewController.HideDebugView();
+        Frames(3, 1f);
+        Assert.Equal("FPS: 50.00\nMax: 50.00\nMin: 25.00\nAvg: 33.33", Shown("FPS"));
     }
 
     [Fact]
@@ -95,7 +98,7 @@ public class DebugTests : SceneTest
     public void MouseInputViewFollowsTheInputEventsAndMarksTheScroll()
     {
         Debug.isDebugBuild = true;
-        Views(typeof(DebugViewMouseInput));
+        Views(typeof(DebugViewMouseInput), typeof(DebugViewFPS));
         Add<MouseInputEvents>("Input");
         Shown("MouseInput");
         Input.mousePosition = new Vector3(100, 200);
@@ -110,6 +113,14 @@ public class DebugTests : SceneTest
         Frames(1);
         Assert.Contains("Scrolling: False\nScroll Offset: 3", GUI.drawnLabels.Single().text);
         Assert.Empty(VectorLine.liveLines);
+        Input.mouseScrollDelta = new Vector2(0, 1);
+        Frames(1);
+        Assert.Equal(4, VectorLine.liveLines.Count);
+        Shown("FPS"); // The scroll ends in this frame, while the view is hidden.
+        Input.mousePosition = new Vector3(300, 400);
+        Frames(2);
+        Assert.Empty(VectorLine.liveLines);
+        Assert.StartsWith("Screen Pos: (100.00, 200.00)\nIs Over UI: False\nScrolling: True\nScroll Offset: 1", Shown("MouseInput"));
     }
 
     [Fact]
