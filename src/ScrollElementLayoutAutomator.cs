@@ -93,8 +93,9 @@ public class ScrollElementLayoutAutomator : MonoBehaviour {
     
     private IList<RectTransform> _children = new List<RectTransform>();
     /// <summary>
-    /// The cache is reused only when the counts match and the active children appear in the same
-    /// order. If any child is inactive the counts differ, so the list is rebuilt on every call.
+    /// The cache is reused only when the counts match and it holds exactly the active children, in
+    /// the same order. If any child is inactive the counts differ, so the list is rebuilt on every
+    /// call.
     /// </summary>
     private IList<RectTransform> children
     {
@@ -117,7 +118,7 @@ public class ScrollElementLayoutAutomator : MonoBehaviour {
                         i++;
                     }
                 }
-                if (childrenTransformsUnchanged)
+                if (childrenTransformsUnchanged && i == _children.Count)
                 {
                     return _children;
                 }

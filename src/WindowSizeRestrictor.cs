@@ -61,9 +61,9 @@ public class WindowSizeRestrictor : MonoBehaviour
 		int height = Screen.height;
 		if (width != _prevWidth || height != _prevHeight)
 		{
-			// Each new size restarts the wait, so the restrictions apply only after the size has
-			// stayed the same.
-			if (width != _currChangeWidth || height != _currChangeHeight)
+			// Each new size, or a size that comes again after the restrictions were applied,
+			// restarts the wait, so the restrictions apply only after the size has stayed the same.
+			if (_currChangeTime < 0f || width != _currChangeWidth || height != _currChangeHeight)
 			{
 				_currChangeTime = Time.unscaledTime;
 				_currChangeWidth = width;

@@ -184,6 +184,13 @@ public class ComponentTests : SceneTest
         layout.direction = ScrollElementLayoutAutomator.Direction.Vertical;
         Frames(1);
         Assert.Equal(30f, children[0].anchoredPosition.y);
+        children[2].gameObject.SetActive(true);
+        Frames(1);
+        Assert.Equal(240f, ((RectTransform)layout.transform).sizeDelta.y);
+        children[2].gameObject.SetActive(false);
+        Frames(1);
+        Assert.Equal((30f, -55f), (children[0].anchoredPosition.y, children[1].anchoredPosition.y));
+        Assert.Equal(160f, ((RectTransform)layout.transform).sizeDelta.y);
     }
 
     [Fact]
@@ -279,6 +286,11 @@ public class ComponentTests : SceneTest
             Assert.Equal(0, raised);
             Frames(1);
             Assert.Equal(1, raised);
+            Screen.SetResolution(2000, 900, false);
+            Frames(4);
+            Assert.Equal((1600, 900), (Screen.width, Screen.height));
+            Frames(1);
+            Assert.Equal(2, raised);
         }
         finally
         {
