@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A behaviour with one live instance: the scene's, or one made on a new GameObject on first use.
+/// A behaviour with one live instance: the scene's, or one made on a new GameObject on first use
+/// and kept across scene loads.
 /// </summary>
 public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
 {
@@ -18,6 +19,7 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
             if (_instance == null)
             {
                 _instance = new GameObject(typeof(T).Name).AddComponent<T>();
+                DontDestroyOnLoad(_instance.gameObject);
             }
             return _instance;
         }

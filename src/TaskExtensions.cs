@@ -269,7 +269,15 @@ public static class TaskExtensions
                 {
                     try
                     {
-                        if (pred(result.Result))
+                        if (result.IsFaulted)
+                        {
+                            tcs.SetException(result.Exception);
+                        }
+                        else if (result.IsCanceled)
+                        {
+                            tcs.SetCanceled();
+                        }
+                        else if (pred(result.Result))
                         {
                             tcs.SetResult(result.Result);
                         }
@@ -320,7 +328,15 @@ public static class TaskExtensions
                 {
                     try
                     {
-                        if (pred())
+                        if (result.IsFaulted)
+                        {
+                            tcs.SetException(result.Exception);
+                        }
+                        else if (result.IsCanceled)
+                        {
+                            tcs.SetCanceled();
+                        }
+                        else if (pred())
                         {
                             tcs.SetResult();
                         }

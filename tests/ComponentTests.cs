@@ -65,6 +65,7 @@ public class ComponentTests : SceneTest
         CoroutineHelper.DelayFrame(() => calls.Add("frame"));
         CoroutineHelper.DelayFrame(() => calls.Add("now"), 0);
         Assert.Equal(new[] { "now" }, calls);
+        SceneManager.LoadScene("Next");
         Frames(1, 0.25f);
         Assert.Equal(new[] { "now", "frame" }, calls);
         Frames(1, 0.25f);

@@ -36,6 +36,23 @@ public class MultiplayerTests : SceneTest
         Assert.True(done());
     }
 
+    /// <summary>Runs the work and returns the errors logged, from any thread, while it ran.</summary>
+    private static List<string> ErrorsLoggedDuring(Action<List<string>> work)
+    {
+        var errors = new List<string>();
+        Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) lock (errors) errors.Add(text); };
+        Application.logMessageReceived += log;
+        try
+        {
+            work(errors);
+        }
+        finally
+        {
+            Application.logMessageReceived -= log;
+        }
+        return errors;
+    }
+
     private static ParseObject Fetch(string className, string id)
     {
         return ParseObject.CreateWithoutData(className, id).FetchAsync().Result;
@@ -172,23 +189,16 @@ public class MultiplayerTests : SceneTest
         var custom = ((CustomJourneyManager)globe.journeyManager.customJourneyManagerMutable).customJourneys;
         Assert.Equal("Home-Moon", custom.Single().name);
 
-        var errors = new List<string>();
-        Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) lock (errors) errors.Add(text); };
-        Application.logMessageReceived += log;
-        try
+        List<string> errors = ErrorsLoggedDuring(_ =>
         {
             ParseClient.Reset();
             ghosts = null;
             provider.AsyncFetchPlaythroughsAndIncidents(10, 10, (g, i) => { incidents = i; ghosts = g; });
             Until(() => ghosts != null);
-            Assert.Empty(ghosts);
-            Assert.Empty(incidents);
-            lock (errors) Assert.Contains("NotInitialized", errors);
-        }
-        finally
-        {
-            Application.logMessageReceived -= log;
-        }
+        });
+        Assert.Empty(ghosts);
+        Assert.Empty(incidents);
+        lock (errors) Assert.Contains("NotInitialized", errors);
     }
 
     [Fact]
@@ -219,7 +229,14 @@ public class MultiplayerTests : SceneTest
     {
         SaveUploader uploader = Uploaded();
         Ghost read = null;
-        Add<MultiplayerDataProvider>("Provider").AsyncFetchGhostForPlaythroughId(uploader.currentPlaythroughObjectId, g => read = g);
+        var provider = Add<MultiplayerDataProvider>("Provider");
+        ErrorsLoggedDuring(errors =>
+        {
+            provider.AsyncFetchGhostForPlaythroughId("nosuchid", g => read = g);
+            Until(() => { lock (errors) return errors.Contains("ObjectNotFound"); });
+        });
+        Assert.Null(read);
+        provider.AsyncFetchGhostForPlaythroughId(uploader.currentPlaythroughObjectId, g => read = g);
         Until(() => read != null);
         Ghost own = OwnGhost();
         Assert.Equal(uploader.currentPlaythroughObjectId, read.parsePlaythroughId);

@@ -34,6 +34,16 @@ public class TaskTests : SceneTest
         return task.Exception.GetBaseException();
     }
 
+    /// <summary>Kept across scene loads; asks for a frame wait in its first Update.</summary>
+    private class FrameWaiter : MonoBehaviour
+    {
+        public Task wait;
+
+        private void Awake() => DontDestroyOnLoad(gameObject);
+
+        private void Update() => wait ??= TaskUtils.WaitOneFrame();
+    }
+
     [Fact]
     public void ContinueWithOnMainThreadRunsOnTheMainThreadWhenAFrameRuns()
     {
@@ -90,6 +100,18 @@ public class TaskTests : SceneTest
             Frames(1);
         }
         Assert.True(plain.Wait(1000));
+
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Next"); // The scene's dispatcher goes.
+        var waiter = Add<FrameWaiter>();
+        _ = UnityMainThreadTaskDispatcher.Instance;
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Next");
+        bool ran = false;
+        TaskUtils.RunOnMainThread(() => ran = true);
+        Frames(1);
+        Assert.True(ran);
+        Assert.False(waiter.wait.IsCompleted);
+        Frames(1);
+        Assert.True(waiter.wait.IsCompleted);
     }
 
     [Fact]
@@ -107,6 +129,19 @@ public class TaskTests : SceneTest
 
         Assert.IsType<Failure>(Fault(Task.FromException<int>(new Failure()).ContinueWithWaitUntil(v => ++calls > 0)));
         Assert.Equal(3, calls);
+
+        var late = new TaskCompletionSource();
+        Task plain = late.Task.ContinueWithWaitUntil(() => true);
+        var failure = new Failure();
+        late.SetException(failure);
+        Frames(1);
+        Assert.Same(failure, Fault(plain));
+        var cancelled = new TaskCompletionSource<int>();
+        Task<int> generic = cancelled.Task.ContinueWithWaitUntil(v => true);
+        cancelled.SetCanceled();
+        Frames(1);
+        Assert.Throws<AggregateException>(() => generic.Wait(2000));
+        Assert.True(generic.IsCanceled);
     }
 
     [Fact]

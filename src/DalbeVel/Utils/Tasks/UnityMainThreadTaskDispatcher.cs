@@ -7,7 +7,8 @@ namespace DalbeVel.Utils.Tasks
 {
     /// <summary>
     /// Runs tasks queued from any thread, in order, on the main thread, each frame in Update; and
-    /// completes the frame waits of TaskUtils.WaitOneFrame one frame after they were asked for.
+    /// completes the frame waits of TaskUtils.WaitOneFrame in the first frame after the one they
+    /// were asked in.
     /// </summary>
     public class UnityMainThreadTaskDispatcher : MonoSingleton<UnityMainThreadTaskDispatcher>
     {
@@ -32,7 +33,7 @@ namespace DalbeVel.Utils.Tasks
         }
 
         private static readonly MainThreadTaskScheduler _taskScheduler = new MainThreadTaskScheduler();
-        private static readonly ConcurrentQueue<TaskCompletionSource> _frameWaits = new ConcurrentQueue<TaskCompletionSource>();
+        private static readonly ConcurrentQueue<(TaskCompletionSource tcs, int frame)> _frameWaits = new ConcurrentQueue<(TaskCompletionSource, int)>();
 
         /// <summary>
         /// Asked for on the main thread, it makes sure a dispatcher is live to run what is queued.
@@ -52,16 +53,17 @@ namespace DalbeVel.Utils.Tasks
         internal static Task WaitOneFrame()
         {
             var tcs = new TaskCompletionSource();
-            _frameWaits.Enqueue(tcs);
+            _frameWaits.Enqueue((tcs, UnityEngine.Time.frameCount));
             _ = taskScheduler;
             return tcs.Task;
         }
 
         private void Update()
         {
-            for (int waiting = _frameWaits.Count; waiting > 0 && _frameWaits.TryDequeue(out TaskCompletionSource tcs); waiting--)
+            while (_frameWaits.TryPeek(out var wait) && wait.frame != UnityEngine.Time.frameCount)
             {
-                tcs.SetResult();
+                _frameWaits.TryDequeue(out _);
+                wait.tcs.SetResult();
             }
             _taskScheduler.RunQueuedTasks();
         }

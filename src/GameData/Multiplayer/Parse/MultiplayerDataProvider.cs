@@ -160,7 +160,7 @@ namespace GameData.Multiplayer.Parse
 		public void AsyncFetchGhostForPlaythroughId (string playthroughId, Action<Ghost> resultHandler)
 		{
 			ParseObject.CreateWithoutData ("Playthrough", playthroughId).FetchAsync ().ContinueWith (parseResponse => {
-				ParseObject result = parseResponse.Result;
+				ParseObject result = parseResponse.Status == TaskStatus.RanToCompletion ? parseResponse.Result : null;
 				if (result != null) {
 					var ghost = Ghost.GhostWithPlaythroughParseObject (result);
 					resultHandler (ghost);
