@@ -39,6 +39,15 @@ public class CaptureTests : SceneTest
             Assert.True(GifImageDecoder.TryOpenFrames(gif, out IImageFrameReader reader));
             Assert.True(reader.TryGetFrameInfo(2, out ImageFrameInfo frame));
             Assert.Equal(TimeSpan.FromMilliseconds(100), frame.Duration);
+            var rgba = new byte[320 * 240 * 4];
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.True(reader.TryDecodeFrameInto(i, rgba, 0, PixelFormat.Rgba32, DecodeOptions.Default, default));
+                for (int p = 0; p < rgba.Length; p += 4)
+                {
+                    Assert.True(Math.Abs(rgba[p] - 48) <= 1 && Math.Abs(rgba[p + 1] - 77) <= 1 && Math.Abs(rgba[p + 2] - 120) <= 1 && rgba[p + 3] == 255, "pixel " + p / 4);
+                }
+            }
         }
         finally
         {

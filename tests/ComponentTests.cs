@@ -136,6 +136,9 @@ public class ComponentTests : SceneTest
         Frames(2, 0.25f);
         Assert.Equal(0f, player.volume);
         Assert.False(player.gameObject.activeSelf);
+        player.Play();
+        Frames(2, 0.25f);
+        Assert.Equal(0.25f, player.GetComponent<AudioSource>().time);
     }
 
     [Fact]

@@ -24,7 +24,8 @@ namespace GifEncoder
         /// <summary>How long each frame shows, in milliseconds.</summary>
         public void SetDelay(int milliseconds) => _delay = milliseconds;
 
-        /// <summary>Texture rows run bottom-up, GIF rows top-down.</summary>
+        /// <summary>Texture rows run bottom-up, GIF rows top-down. The frame is written opaque, from
+        /// the pixels' colours.</summary>
         public void AddFrame(Texture2D frame)
         {
             _width = frame.width;
@@ -40,7 +41,7 @@ namespace GifEncoder
                     rgba[i] = ToByte(c.r);
                     rgba[i + 1] = ToByte(c.g);
                     rgba[i + 2] = ToByte(c.b);
-                    rgba[i + 3] = ToByte(c.a);
+                    rgba[i + 3] = 255;
                 }
             }
             _frames.Add(new GifAnimationFrame(rgba, TimeSpan.FromMilliseconds(_delay)));

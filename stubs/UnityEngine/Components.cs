@@ -13,7 +13,10 @@ namespace UnityEngine
             new AudioClip { name = name, length = (float)lengthSamples / frequency };
     }
 
-    /// <summary>There is no audio device: a playing clip's time advances with unscaled time.</summary>
+    /// <summary>
+    /// There is no audio device: a playing clip's time advances with unscaled time. It stops when
+    /// the source is disabled or its object deactivated.
+    /// </summary>
     public sealed class AudioSource : Behaviour
     {
         public float volume = 1f;
@@ -34,6 +37,8 @@ namespace UnityEngine
             time = 0f;
             isPlaying = false;
         }
+
+        private void OnDisable() => Stop();
 
         private void Update()
         {
