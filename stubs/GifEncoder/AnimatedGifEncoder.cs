@@ -24,8 +24,10 @@ namespace GifEncoder
         /// <summary>How long each frame shows, in milliseconds.</summary>
         public void SetDelay(int milliseconds) => _delay = milliseconds;
 
-        /// <summary>Texture rows run bottom-up, GIF rows top-down. The frame is written opaque, from
-        /// the pixels' colours.</summary>
+        /// <summary>
+        /// Texture rows run bottom-up, GIF rows top-down. The frame is written opaque, from the
+        /// pixels' colours.
+        /// </summary>
         public void AddFrame(Texture2D frame)
         {
             _width = frame.width;
