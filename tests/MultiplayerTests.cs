@@ -111,6 +111,17 @@ public class MultiplayerTests : SceneTest
             Assert.Equal((first.ObjectId, first.Username), (ParseUser.CurrentUser.ObjectId, ParseUser.CurrentUser.Username));
             Assert.Equal(2, loggedIn);
             Assert.Single(ParseUser.Query.FindAsync().Result);
+
+            // The backend going away ends a sign-in, whether it fails the query or the logout first.
+            AutomaticUserCreation.LogOut();
+            AutomaticUserCreation.InitiateLogin();
+            ParseClient.Reset();
+            Until(() => !AutomaticUserCreation.loginInProgress);
+            ParseClient.Initialize("app", "key");
+            new ParseUser { Username = "ann", Password = "secret" }.SignUpAsync().Wait();
+            AutomaticUserCreation.InitiateLogin();
+            ParseClient.Reset();
+            Until(() => !AutomaticUserCreation.loginInProgress);
         }
         finally
         {
@@ -222,6 +233,10 @@ public class MultiplayerTests : SceneTest
         Assert.Equal(new float[] { 100, 200, 300 }, incidents.Result.Select(i => i.clockTime.minutes));
         Assert.Equal(new Vector2(3.5f, -1f), incidents.Result[0].coordinates);
         Assert.Null(provider.AsyncFetchIncidentsForGhost(OwnGhost()).Result);
+        ParseClient.Reset();
+        incidents = provider.AsyncFetchIncidentsForGhost(ghost);
+        Assert.True(incidents.Wait(2000));
+        Assert.Null(incidents.Result);
     }
 
     [Fact]

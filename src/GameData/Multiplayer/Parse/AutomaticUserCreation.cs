@@ -28,9 +28,12 @@ namespace GameData.Multiplayer.Parse
 					Action logInAction = () => {
 						ParseUser.Query.WhereEqualTo ("username", userCreds.userName).FindAsync ()
 							.ContinueWith (t => {
-								// If the username already exists the device logs in; otherwise it
-								// signs up with those credentials.
-								if (t.Result.Count () > 0) {
+								// A failed query ends the sign-in. If the username already exists the
+								// device logs in; otherwise it signs up with those credentials.
+								if (t.IsFaulted || t.IsCanceled) {
+									ParseHelpers.LogParseResponseErrors (t);
+									loginInProgress = false;
+								} else if (t.Result.Count () > 0) {
 									ParseUser.LogInAsync (userCreds.userName, userCreds.password)
 										.ContinueWith (parseResponse => {
 											if (parseResponse.IsFaulted || parseResponse.IsCanceled) {

@@ -120,8 +120,8 @@ namespace GameData.Multiplayer.Parse
 		}
 
 		/// <summary>
-		/// Resolves to null when the ghost has no playthrough id, otherwise to the incidents sorted
-		/// by clockTime.
+		/// Resolves to null when the ghost has no playthrough id or the fetch fails, otherwise to the
+		/// incidents sorted by clockTime.
 		/// </summary>
 		public Task<IList<IIncident>> AsyncFetchIncidentsForGhost (Ghost ghost)
 		{
@@ -131,9 +131,8 @@ namespace GameData.Multiplayer.Parse
                     { "playthroughId", ghost.parsePlaythroughId }
                 };
 				ParseCloud.CallFunctionAsync<IList<ParseObject>> ("incidentsForPlaythrough", parameters).ContinueWith (parseResponse => {
-					// If the cloud call fails or returns null, tcs is never completed and the
-					// returned task stays pending.
-					if (!parseResponse.IsFaulted && parseResponse.Result != null) {
+					// A failed cloud call is logged, and it or a null answer resolves to null.
+					if (parseResponse.Status == TaskStatus.RanToCompletion && parseResponse.Result != null) {
 						IList<ParseObject> incidentObjects = parseResponse.Result;
 						AsyncIncidentArrayFromParseObjects (incidentObjects).ContinueWith (task => {
 							if(task.IsFaulted) {
@@ -145,6 +144,9 @@ namespace GameData.Multiplayer.Parse
 
 							tcs.SetResult (result);
 						});
+					} else {
+						ParseHelpers.LogParseResponseErrors (parseResponse);
+						tcs.SetResult (null);
 					}
 				});
 			} else {
