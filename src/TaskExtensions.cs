@@ -206,11 +206,11 @@ public static class TaskExtensions
     public static Task ContinueWithWaitOneFrame(this Task self)
     {
         TaskCompletionSource tcs = new TaskCompletionSource();
-        // The source task's outcome is ignored here: a faulted or cancelled source still completes
-        // the returned task successfully after one frame.
+        // The source task's outcome, a fault or cancellation included, is passed on after one
+        // frame.
         self.ContinueWith((_1) => {
             return TaskUtils.WaitOneFrame().ContinueWithOnMainThread((_2) => {
-                tcs.SetResult();
+                _1.ApplyToTCS(tcs);
             });
         });
         return tcs.Task;
@@ -225,9 +225,8 @@ public static class TaskExtensions
         {
             self.ContinueWithOnMainThread((Task<T> result) =>
             {
-                // Reading Result on a faulted or cancelled task throws inside this continuation,
-                // which leaves tcs incomplete.
-                tcs.SetResult(result.Result);
+                // A fault or cancellation is passed on as it is.
+                result.ApplyToTCS(tcs);
             });
         });
         return tcs.Task;
@@ -343,7 +342,7 @@ public static class TaskExtensions
                         else
                         {
                             // Each retry waits one frame and then calls this method again with the
-                            // wait task, which completes only by SetResult, so the checks for
+                            // wait task, which passes on this task's success, so the checks for
                             // fault and cancellation find nothing on later rounds.
                             task.ContinueWithWaitOneFrame()
                                 .ContinueWithOnMainThread((result2) =>

@@ -100,6 +100,15 @@ public class TaskTests : SceneTest
             Frames(1);
         }
         Assert.True(plain.Wait(1000));
+        Task<int> failed = Task.FromException<int>(new Failure()).ContinueWithWaitOneFrame();
+        Task failedPlain = Task.FromException(new Failure()).ContinueWithWaitOneFrame();
+        for (int frame = 0; frame < 20 && !failedPlain.IsCompleted; frame++)
+        {
+            Thread.Sleep(20);
+            Frames(1);
+        }
+        Assert.IsType<Failure>(Fault(failed));
+        Assert.IsType<Failure>(Fault(failedPlain));
 
         UnityEngine.SceneManagement.SceneManager.LoadScene("Next"); // The scene's dispatcher goes.
         var waiter = Add<FrameWaiter>();
