@@ -66,7 +66,7 @@ public class GoogleAnalyticsHelper : MonoBehaviour
                 { "versionString", versionString },
                 { "version", version },
                 { "buildGUID", buildGUID },
-                { "builtType", buildType },
+                { "buildType", buildType },
                 { "platformString", platformString },
                 { "platform", platform }
             });

@@ -99,6 +99,7 @@ public class LineRendererGL : MonoBehaviour
 	public void OnTransformParentChanged()
 	{
 		_canvasGroupListDirty = true;
+		_canvasGroupAlphaDirty = true;
 	}
 
 	private CanvasGroup[] canvasGroupList
@@ -148,7 +149,7 @@ public class LineRendererGL : MonoBehaviour
 
 	private void CreateSharedMaterial()
 	{
-		if (_material == null)
+		if (_material == null || _material.Target == null)
 		{
 			_material = MaterialManager.CreateMaterial(() => new Material(Shader.Find("Utils/Components/Render/LineRendererGL")));
 		}

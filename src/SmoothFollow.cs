@@ -1,12 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// Each frame, places this object at the target's pose, treating its own local values as offsets.
-/// It defaults to the parent when no target is set.
+/// Each frame, places this object at the target's pose, treating its own local values at Start
+/// as offsets. It defaults to the parent when no target is set.
 /// </summary>
 public class SmoothFollow : MonoBehaviour
 {
 	public GameObject target;
+
+	private Vector3 _positionOffset;
+
+	private Quaternion _rotationOffset;
+
+	private Vector3 _scaleOffset;
 
 	public void Reset()
 	{
@@ -26,14 +32,24 @@ public class SmoothFollow : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The local values are read once, before LateUpdate first overwrites them.
+	/// </summary>
+	public void Start()
+	{
+		_positionOffset = base.transform.localPosition;
+		_rotationOffset = base.transform.localRotation;
+		_scaleOffset = base.transform.localScale;
+	}
+
 	public void LateUpdate()
 	{
 		if (!(target == null))
 		{
-			base.transform.position = target.transform.position + base.transform.localPosition;
-			base.transform.rotation = target.transform.rotation * base.transform.localRotation;
+			base.transform.position = target.transform.position + _positionOffset;
+			base.transform.rotation = target.transform.rotation * _rotationOffset;
 			// Scale is multiplied component by component.
-			base.transform.localScale = new Vector3(target.transform.localScale.x * base.transform.localScale.x, target.transform.localScale.y * base.transform.localScale.y, target.transform.localScale.z * base.transform.localScale.z);
+			base.transform.localScale = new Vector3(target.transform.localScale.x * _scaleOffset.x, target.transform.localScale.y * _scaleOffset.y, target.transform.localScale.z * _scaleOffset.z);
 		}
 	}
 }

@@ -101,7 +101,7 @@ public class WindowSizeRestrictor : MonoBehaviour
 		// clamped to fit the width. Example: with a 4:3 to 16:9 range and a height of 900, the
 		// width becomes 1200–1600.
 		float num = Mathf.Abs(newWidth - _prevWidth);
-		if (!(num < Mathf.Abs(newHeight - _prevHeight)))
+		if (num < Mathf.Abs(newHeight - _prevHeight))
 		{
 			int num2 = Mathf.CeilToInt(minAspectRatio * (float)newHeight);
 			int num3 = Mathf.CeilToInt(maxAspectRatio * (float)newHeight);

@@ -233,7 +233,7 @@ public class ComponentTests : SceneTest
         follower.target = target.gameObject;
         follower.transform.localPosition = new Vector3(0, 1, 0);
         follower.transform.localScale = new Vector3(1, 3, 1);
-        Frames(1);
+        Frames(2);
         AssertNear(new Vector3(1, 3, 3), follower.transform.position);
         Assert.True(target.rotation == follower.transform.rotation);
         Assert.Equal(new Vector3(2, 6, 2), follower.transform.localScale);
@@ -272,7 +272,7 @@ public class ComponentTests : SceneTest
     }
 
     [Fact]
-    public void WindowSizeRestrictorWaitsForTheSizeToSettleThenClampsTheWidth()
+    public void WindowSizeRestrictorWaitsForTheSizeToSettleThenFitsTheHeightToTheWidth()
     {
         Restrictor(1600, 900);
         int raised = 0;
@@ -286,7 +286,7 @@ public class ComponentTests : SceneTest
             Frames(3);
             Assert.Equal(2000, Screen.width);
             Frames(1);
-            Assert.Equal((1600, 900), (Screen.width, Screen.height));
+            Assert.Equal((2000, 1125), (Screen.width, Screen.height));
             Assert.Equal(0, raised);
             Frames(1);
             Assert.Equal(1, raised);
@@ -303,12 +303,12 @@ public class ComponentTests : SceneTest
     }
 
     [Fact]
-    public void WindowSizeRestrictorClampsTheHeightWhenItChangedMore()
+    public void WindowSizeRestrictorClampsTheWidthWhenTheHeightChangedMore()
     {
         Restrictor(1600, 900);
         Screen.SetResolution(1600, 2000, false);
         Frames(4);
-        Assert.Equal((1600, 1200), (Screen.width, Screen.height));
+        Assert.Equal((2667, 2000), (Screen.width, Screen.height));
 
         Screen.SetResolution(500, 400, false);
         Frames(4);
