@@ -26,35 +26,35 @@ public class CameraAspectRatioControl : MonoBehaviour
 
 	private void OnPreRender()
 	{
-		float num = Screen.width;
-		float num2 = Screen.height;
+		float width = Screen.width;
+		float height = Screen.height;
 		// A render texture's size takes the place of the screen size.
 		if (_camera.targetTexture != null)
 		{
-			num = _camera.targetTexture.width;
-			num2 = _camera.targetTexture.height;
+			width = _camera.targetTexture.width;
+			height = _camera.targetTexture.height;
 		}
-		float num3 = num / num2;
+		float aspectRatio = width / height;
 		Rect rect;
 		// If the view is too wide, bars go on the sides. Example: 2560x1080 with a max of 16:9
 		// gives a width of 1920, offset 320.
-		if (num3 > maxAspectRatio)
+		if (aspectRatio > maxAspectRatio)
 		{
-			float num4 = Mathf.Floor(num2 * maxAspectRatio);
-			float num5 = Mathf.Floor((num - num4) / 2f);
-			rect = new Rect(num5, 0f, num4, num2);
+			float newWidth = Mathf.Floor(height * maxAspectRatio);
+			float xOffset = Mathf.Floor((width - newWidth) / 2f);
+			rect = new Rect(xOffset, 0f, newWidth, height);
 		}
-		else if (num3 < minAspectRatio)
+		else if (aspectRatio < minAspectRatio)
 		{
 			// If the view is too tall, bars go on the top and bottom. Example: 1000x1000 with a
 			// min of 4:3 gives a height of 750, offset 125.
-			float num6 = Mathf.Ceil(num / minAspectRatio);
-			float num7 = Mathf.Floor((num2 - num6) / 2f);
-			rect = new Rect(0f, num7, num, num6);
+			float newHeight = Mathf.Ceil(width / minAspectRatio);
+			float yOffset = Mathf.Floor((height - newHeight) / 2f);
+			rect = new Rect(0f, yOffset, width, newHeight);
 		}
 		else
 		{
-			rect = new Rect(0f, 0f, num, num2);
+			rect = new Rect(0f, 0f, width, height);
 		}
 		// Assigns only on change to avoid setting the rect on every frame.
 		if (rect != _camera.pixelRect)

@@ -57,8 +57,8 @@ public class DebugViewFPS : DebugViewTextBase
 	{
 		get
 		{
-			FPSInfo fPSInfo = CalculateFPSInfo();
-			return "FPS: " + fPSInfo.currentFPS.ToString("0.00") + "\nMax: " + fPSInfo.maxFPS.ToString("0.00") + "\nMin: " + fPSInfo.minFPS.ToString("0.00") + "\nAvg: " + fPSInfo.averageFPS.ToString("0.00");
+			FPSInfo fpsInfo = CalculateFPSInfo();
+			return "FPS: " + fpsInfo.currentFPS.ToString("0.00") + "\nMax: " + fpsInfo.maxFPS.ToString("0.00") + "\nMin: " + fpsInfo.minFPS.ToString("0.00") + "\nAvg: " + fpsInfo.averageFPS.ToString("0.00");
 		}
 	}
 

@@ -17,8 +17,8 @@ public class DebugViewGlobeMousePosition : DebugViewTextBase
 			// Uses the first collider hit, which need not be the globe.
 			if (Physics.Raycast(Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition), out var hitInfo))
 			{
-				Vector2 vector = GlobeMaths.WorldToCoordinates(hitInfo.point);
-				return "X: " + MathX.RoundTo(vector.x, 4) + " Y: " + MathX.RoundTo(vector.y, 4);
+				Vector2 coordinates = GlobeMaths.WorldToCoordinates(hitInfo.point);
+				return "X: " + MathX.RoundTo(coordinates.x, 4) + " Y: " + MathX.RoundTo(coordinates.y, 4);
 			}
 			return "";
 		}

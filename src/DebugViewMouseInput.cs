@@ -62,8 +62,8 @@ public class DebugViewMouseInput : DebugViewBase
 	/// </summary>
 	protected override void OnViewGUI()
 	{
-		Camera main = Camera.main;
-		GUI.Label(new Rect(0f, 0f, main.pixelWidth, main.pixelHeight), debugText);
+		Camera mainCamera = Camera.main;
+		GUI.Label(new Rect(0f, 0f, mainCamera.pixelWidth, mainCamera.pixelHeight), debugText);
 		ClearPreviousLines();
 		DrawScrollUI();
 	}
@@ -72,14 +72,14 @@ public class DebugViewMouseInput : DebugViewBase
 	{
 		if (_scrollInProgress)
 		{
-			float num = 5f;
-			DrawCrosshair(_scrollInitialScreenPos, num, Color.blue);
+			float crosshairSize = 5f;
+			DrawCrosshair(_scrollInitialScreenPos, crosshairSize, Color.blue);
 			// The bar is 5 pixels per unit of accumulated offset. Example: an offset of 3 puts the
 			// end 15 pixels above the start.
-			Vector2 vector = new Vector2(_scrollInitialScreenPos.x, _scrollInitialScreenPos.y + 5f * _scrollOffset);
-			DrawLine2D(_scrollInitialScreenPos, vector, Color.white);
-			Vector2 vector2 = new Vector2(num, 0f);
-			DrawLine2D(vector - vector2, vector + vector2, Color.white);
+			Vector2 scrollEndPos = new Vector2(_scrollInitialScreenPos.x, _scrollInitialScreenPos.y + 5f * _scrollOffset);
+			DrawLine2D(_scrollInitialScreenPos, scrollEndPos, Color.white);
+			Vector2 endBarHalfWidth = new Vector2(crosshairSize, 0f);
+			DrawLine2D(scrollEndPos - endBarHalfWidth, scrollEndPos + endBarHalfWidth, Color.white);
 		}
 	}
 

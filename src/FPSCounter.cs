@@ -25,13 +25,13 @@ public class FPSCounter : MonoBehaviour
 	/// </summary>
 	private void RemoveOldDeltaTimes()
 	{
-		float num = 0f;
-		for (int num2 = deltaTimes.Count - 1; num2 >= 0; num2--)
+		float totalTime = 0f;
+		for (int i = deltaTimes.Count - 1; i >= 0; i--)
 		{
-			num += deltaTimes[num2];
-			if (!(num <= fpsGraphHistoryTime))
+			totalTime += deltaTimes[i];
+			if (!(totalTime <= fpsGraphHistoryTime))
 			{
-				deltaTimes.RemoveRange(0, num2);
+				deltaTimes.RemoveRange(0, i);
 				break;
 			}
 		}
@@ -40,27 +40,27 @@ public class FPSCounter : MonoBehaviour
 	private void OnGUI()
 	{
 		int count = deltaTimes.Count;
-		float num = 0f;
-		float num2 = 0f;
-		float num3 = 0f;
+		float averageFPS = 0f;
+		float maxFPS = 0f;
+		float minFPS = 0f;
 		if (count > 0)
 		{
 			// Max rate comes from the shortest frame and min rate from the longest. With no
 			// samples, all three show 0.
-			float num4 = float.MaxValue;
-			float num5 = float.MinValue;
-			float num6 = 0f;
+			float minDeltaTime = float.MaxValue;
+			float maxDeltaTime = float.MinValue;
+			float averageDeltaTime = 0f;
 			foreach (float deltaTime in deltaTimes)
 			{
-				num4 = Mathf.Min(num4, deltaTime);
-				num5 = Mathf.Max(num5, deltaTime);
-				num6 += deltaTime;
+				minDeltaTime = Mathf.Min(minDeltaTime, deltaTime);
+				maxDeltaTime = Mathf.Max(maxDeltaTime, deltaTime);
+				averageDeltaTime += deltaTime;
 			}
-			num6 /= (float)count;
-			num = 1f / num6;
-			num2 = 1f / num4;
-			num3 = 1f / num5;
+			averageDeltaTime /= (float)count;
+			averageFPS = 1f / averageDeltaTime;
+			maxFPS = 1f / minDeltaTime;
+			minFPS = 1f / maxDeltaTime;
 		}
-		GUI.Label(fpsPos, "FPS\nAVG: " + $"{num:n1}" + "\nMAX: " + $"{num2:n1}" + "\nMIN: " + $"{num3:n1}");
+		GUI.Label(fpsPos, "FPS\nAVG: " + $"{averageFPS:n1}" + "\nMAX: " + $"{maxFPS:n1}" + "\nMIN: " + $"{minFPS:n1}");
 	}
 }

@@ -141,12 +141,12 @@ public class FadingAudioPlayer : MonoBehaviour, IFadingAudioPlayer
 
 	private void Update()
 	{
-		float num = (_isPlaying ? targetVolume : 0f);
+		float destinationVolume = (_isPlaying ? targetVolume : 0f);
 		// Jumps straight to the target when fading is instant, or when the clip is at time 0 and
 		// fadeAtStart is off. Otherwise it moves by fadeSpeed per unscaled second, so the fade
 		// ignores time scale.
-		float num2 = ((fadeSpeed == float.MaxValue || (!fadeAtStart && _audioSource.time == 0f)) ? num : Maths.MoveTowards(_audioSource.volume, num, fadeSpeed * Time.unscaledDeltaTime));
-		_audioSource.volume = num2;
+		float newVolume = ((fadeSpeed == float.MaxValue || (!fadeAtStart && _audioSource.time == 0f)) ? destinationVolume : Maths.MoveTowards(_audioSource.volume, destinationVolume, fadeSpeed * Time.unscaledDeltaTime));
+		_audioSource.volume = newVolume;
 		// A clip that ended by itself marks the player stopped. A clip that has not started yet is
 		// started once.
 		if (!_audioSource.isPlaying && _hasPlayed)
@@ -159,7 +159,7 @@ public class FadingAudioPlayer : MonoBehaviour, IFadingAudioPlayer
 			_hasPlayed = true;
 		}
 		// Sleeps only after the volume has reached exactly 0, so a fade-out finishes first.
-		if (!_isPlaying && num2 == 0f && sleepWhenInactive)
+		if (!_isPlaying && newVolume == 0f && sleepWhenInactive)
 		{
 			base.gameObject.SetActive(value: false);
 		}

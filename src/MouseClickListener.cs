@@ -21,7 +21,7 @@ public class MouseClickListener : MonoBehaviour
 			{
 				if (raycastHit.transform.gameObject == base.gameObject)
 				{
-					Vector3 data = ray.origin + raycastHit.distance * ray.direction;
+					Vector3 clickPos = ray.origin + raycastHit.distance * ray.direction;
 					DynamicEvent.Raise(eventName, new Dictionary<string, object>
 					{
 						{
@@ -30,7 +30,7 @@ public class MouseClickListener : MonoBehaviour
 						},
 						{
 							"clickPos",
-							data
+							clickPos
 						}
 					});
 					break;

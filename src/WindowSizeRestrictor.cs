@@ -100,18 +100,18 @@ public class WindowSizeRestrictor : MonoBehaviour
 		// If the height changed more, the width is clamped to fit it. Otherwise the height is
 		// clamped to fit the width. Example: with a 4:3 to 16:9 range and a height of 900, the
 		// width becomes 1200–1600.
-		float num = Mathf.Abs(newWidth - _prevWidth);
-		if (num < Mathf.Abs(newHeight - _prevHeight))
+		float widthChange = Mathf.Abs(newWidth - _prevWidth);
+		if (widthChange < Mathf.Abs(newHeight - _prevHeight))
 		{
-			int num2 = Mathf.CeilToInt(minAspectRatio * (float)newHeight);
-			int num3 = Mathf.CeilToInt(maxAspectRatio * (float)newHeight);
-			newWidth = Mathf.Max(minWidth, Mathf.Clamp(newWidth, num2, num3));
+			int minWidthForHeight = Mathf.CeilToInt(minAspectRatio * (float)newHeight);
+			int maxWidthForHeight = Mathf.CeilToInt(maxAspectRatio * (float)newHeight);
+			newWidth = Mathf.Max(minWidth, Mathf.Clamp(newWidth, minWidthForHeight, maxWidthForHeight));
 		}
 		else
 		{
-			int num4 = Mathf.CeilToInt((float)newWidth / maxAspectRatio);
-			int num5 = Mathf.FloorToInt((float)newWidth / minAspectRatio);
-			newHeight = Mathf.Max(minHeight, Mathf.Clamp(newHeight, num4, num5));
+			int minHeightForWidth = Mathf.CeilToInt((float)newWidth / maxAspectRatio);
+			int maxHeightForWidth = Mathf.FloorToInt((float)newWidth / minAspectRatio);
+			newHeight = Mathf.Max(minHeight, Mathf.Clamp(newHeight, minHeightForWidth, maxHeightForWidth));
 		}
 	}
 }
