@@ -31,7 +31,7 @@ public class AnimatableRect : MonoBehaviour
 
 	public Vector2 targetSizeDelta => _targetSizeDelta;
 
-	public RectTransform rectTransform => base.transform as RectTransform;
+	public RectTransform rectTransform => transform as RectTransform;
 
 	private void Update()
 	{

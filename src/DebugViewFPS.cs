@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -19,7 +20,7 @@ public class DebugViewFPS : DebugViewTextBase
 
 	private const int kMaxDeltaTimes = 30;
 
-	private global::System.Collections.Generic.Queue<float> _deltaTimes = new global::System.Collections.Generic.Queue<float>(30);
+	private Queue<float> _deltaTimes = new Queue<float>(30);
 
 	private float _prevRealTimeSinceStartup = -1f;
 
@@ -93,7 +94,7 @@ public class DebugViewFPS : DebugViewTextBase
 				result.minFPS = Mathf.Max(result.minFPS, deltaTime);
 				result.averageFPS += deltaTime;
 			}
-			result.averageFPS /= (float)_deltaTimes.Count;
+			result.averageFPS /= _deltaTimes.Count;
 			result.currentFPS = 1f / result.currentFPS;
 			result.maxFPS = 1f / result.maxFPS;
 			result.minFPS = 1f / result.minFPS;

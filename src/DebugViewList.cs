@@ -15,7 +15,7 @@ public class DebugViewList : DebugViewTextBase
 	{
 		get
 		{
-			global::System.Collections.Generic.ICollection<string> availableViewNames = debugViewController.availableViewNames;
+			ICollection<string> availableViewNames = debugViewController.availableViewNames;
 			return "Available View Names:\n\n" + string.Join(", ", availableViewNames.ToArray());
 		}
 	}

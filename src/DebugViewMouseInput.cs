@@ -31,7 +31,7 @@ public class DebugViewMouseInput : DebugViewBase
 	/// </summary>
 	protected override void OnViewShownValueChanged()
 	{
-		if (base.isShown)
+		if (isShown)
 		{
 			_eventHelper.AddListeners(new string[3]
 			{
@@ -105,7 +105,7 @@ public class DebugViewMouseInput : DebugViewBase
 	private void OnUserScrolledMouseEvent(DynamicEvent.Args args)
 	{
 		string name = args.name;
-		global::System.Collections.Generic.IDictionary<string, object> data = args.data;
+		IDictionary<string, object> data = args.data;
 		_scrollInProgress = name != Constants.kEvent_UserScrolledMouse_End;
 		if (name == Constants.kEvent_UserScrolledMouse_Begin)
 		{
@@ -121,7 +121,7 @@ public class DebugViewMouseInput : DebugViewBase
 
 	private void OnMouseMoved(DynamicEvent.Args args)
 	{
-		global::System.Collections.Generic.IDictionary<string, object> data = args.data;
+		IDictionary<string, object> data = args.data;
 		_screenPosition = (Vector2)data["screenPos"];
 		_isOverUI = (bool)data["isUI"];
 	}

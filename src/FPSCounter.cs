@@ -56,7 +56,7 @@ public class FPSCounter : MonoBehaviour
 				maxDeltaTime = Mathf.Max(maxDeltaTime, deltaTime);
 				averageDeltaTime += deltaTime;
 			}
-			averageDeltaTime /= (float)count;
+			averageDeltaTime /= count;
 			averageFPS = 1f / averageDeltaTime;
 			maxFPS = 1f / minDeltaTime;
 			minFPS = 1f / maxDeltaTime;

@@ -108,9 +108,9 @@ public class FadingAudioPlayer : MonoBehaviour, IFadingAudioPlayer
 		set
 		{
 			_sleepWhenInactive = value;
-			if (!value && !base.gameObject.activeSelf)
+			if (!value && !gameObject.activeSelf)
 			{
-				base.gameObject.SetActive(value: true);
+				gameObject.SetActive(value: true);
 			}
 		}
 	}
@@ -122,7 +122,7 @@ public class FadingAudioPlayer : MonoBehaviour, IFadingAudioPlayer
 	{
 		_isPlaying = true;
 		_hasPlayed = false;
-		base.gameObject.SetActive(value: true);
+		gameObject.SetActive(value: true);
 	}
 
 	public void Stop()
@@ -161,7 +161,7 @@ public class FadingAudioPlayer : MonoBehaviour, IFadingAudioPlayer
 		// Sleeps only after the volume has reached exactly 0, so a fade-out finishes first.
 		if (!_isPlaying && newVolume == 0f && sleepWhenInactive)
 		{
-			base.gameObject.SetActive(value: false);
+			gameObject.SetActive(value: false);
 		}
 	}
 }

@@ -18,7 +18,7 @@ public class GoogleAnalyticsInitializer : MonoBehaviour
 	{
         if (!_createdAnalyticsInstance)
 		{
-			GameObject gaInitializer = (GameObject)Instantiate(_googleAnalyticsPrefab);
+			GameObject gaInitializer = Instantiate(_googleAnalyticsPrefab);
 			gaInitializer.name = "GoogleAnalytics";
             // Survives scene loads; the static flag stops later copies.
             DontDestroyOnLoad(gaInitializer);

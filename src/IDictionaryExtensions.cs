@@ -44,7 +44,7 @@ public static class IDictionaryExtensions
             var interesting = false;
             if (otherValue != null)
             {
-                if ((!Equals(val, otherValue)))
+                if (!Equals(val, otherValue))
                 {
                     interesting = true;
                 }

@@ -47,7 +47,7 @@ public class LineRendererGL : MonoBehaviour
 	{
 		Camera current = Camera.current;
 		// Skips cameras whose culling mask excludes this object's layer.
-		if (!(current == null) && (current.cullingMask & (1 << base.gameObject.layer)) != 0 && (!isSceneView || renderSpace == RenderSpace.WorldSpace))
+		if (current != null && (current.cullingMask & (1 << gameObject.layer)) != 0 && (!isSceneView || renderSpace == RenderSpace.WorldSpace))
 		{
 			GL.PushMatrix();
 			material.SetPass(0);
@@ -72,7 +72,7 @@ public class LineRendererGL : MonoBehaviour
 				}
 				else
 				{
-					GL.MultMatrix(base.transform.localToWorldMatrix);
+					GL.MultMatrix(transform.localToWorldMatrix);
 				}
 			}
 			// GL.Begin(1) is GL.LINES, so the two vertices form one segment.
@@ -108,7 +108,7 @@ public class LineRendererGL : MonoBehaviour
 		{
 			if (_canvasGroupListDirty)
 			{
-				_cachedCanvasGroupList = GameObjectExtensions.GetComponentsRecursiveParents<CanvasGroup>(base.gameObject);
+				_cachedCanvasGroupList = GameObjectExtensions.GetComponentsRecursiveParents<CanvasGroup>(gameObject);
 				_canvasGroupListDirty = false;
 			}
 			return _cachedCanvasGroupList;
@@ -125,8 +125,7 @@ public class LineRendererGL : MonoBehaviour
 			if (_canvasGroupAlphaDirty)
 			{
 				_cachedCanvasGroupAlpha = 1f;
-				CanvasGroup[] array = canvasGroupList;
-				foreach (CanvasGroup canvasGroup in array)
+				foreach (CanvasGroup canvasGroup in canvasGroupList)
 				{
 					_cachedCanvasGroupAlpha *= canvasGroup.alpha;
 				}
@@ -141,8 +140,7 @@ public class LineRendererGL : MonoBehaviour
 		get
 		{
 			Color result = color;
-			float a = canvasGroupAlpha * result.a;
-			result.a = a;
+			result.a = canvasGroupAlpha * result.a;
 			return result;
 		}
 	}

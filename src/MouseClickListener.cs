@@ -14,19 +14,18 @@ public class MouseClickListener : MonoBehaviour
 		if (eventName != null)
 		{
 			Ray ray = Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition);
-			RaycastHit[] array = Physics.RaycastAll(ray);
 			// RaycastAll may also hit other colliders, so only the hit on this object gives the
 			// point, and only the first such hit counts.
-			foreach (RaycastHit raycastHit in array)
+			foreach (RaycastHit raycastHit in Physics.RaycastAll(ray))
 			{
-				if (raycastHit.transform.gameObject == base.gameObject)
+				if (raycastHit.transform.gameObject == gameObject)
 				{
 					Vector3 clickPos = ray.origin + raycastHit.distance * ray.direction;
 					DynamicEvent.Raise(eventName, new Dictionary<string, object>
 					{
 						{
 							"gameObject",
-							base.gameObject
+							gameObject
 						},
 						{
 							"clickPos",

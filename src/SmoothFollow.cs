@@ -28,7 +28,7 @@ public class SmoothFollow : MonoBehaviour
 	{
 		if (target == null)
 		{
-			target = ((base.transform.parent != null) ? base.transform.parent.gameObject : null);
+			target = ((transform.parent != null) ? transform.parent.gameObject : null);
 		}
 	}
 
@@ -37,19 +37,19 @@ public class SmoothFollow : MonoBehaviour
 	/// </summary>
 	public void Start()
 	{
-		_positionOffset = base.transform.localPosition;
-		_rotationOffset = base.transform.localRotation;
-		_scaleOffset = base.transform.localScale;
+		_positionOffset = transform.localPosition;
+		_rotationOffset = transform.localRotation;
+		_scaleOffset = transform.localScale;
 	}
 
 	public void LateUpdate()
 	{
-		if (!(target == null))
+		if (target != null)
 		{
-			base.transform.position = target.transform.position + _positionOffset;
-			base.transform.rotation = target.transform.rotation * _rotationOffset;
+			transform.position = target.transform.position + _positionOffset;
+			transform.rotation = target.transform.rotation * _rotationOffset;
 			// Scale is multiplied component by component.
-			base.transform.localScale = new Vector3(target.transform.localScale.x * _scaleOffset.x, target.transform.localScale.y * _scaleOffset.y, target.transform.localScale.z * _scaleOffset.z);
+			transform.localScale = new Vector3(target.transform.localScale.x * _scaleOffset.x, target.transform.localScale.y * _scaleOffset.y, target.transform.localScale.z * _scaleOffset.z);
 		}
 	}
 }

@@ -103,14 +103,14 @@ public class WindowSizeRestrictor : MonoBehaviour
 		float widthChange = Mathf.Abs(newWidth - _prevWidth);
 		if (widthChange < Mathf.Abs(newHeight - _prevHeight))
 		{
-			int minWidthForHeight = Mathf.CeilToInt(minAspectRatio * (float)newHeight);
-			int maxWidthForHeight = Mathf.CeilToInt(maxAspectRatio * (float)newHeight);
+			int minWidthForHeight = Mathf.CeilToInt(minAspectRatio * newHeight);
+			int maxWidthForHeight = Mathf.CeilToInt(maxAspectRatio * newHeight);
 			newWidth = Mathf.Max(minWidth, Mathf.Clamp(newWidth, minWidthForHeight, maxWidthForHeight));
 		}
 		else
 		{
-			int minHeightForWidth = Mathf.CeilToInt((float)newWidth / maxAspectRatio);
-			int maxHeightForWidth = Mathf.FloorToInt((float)newWidth / minAspectRatio);
+			int minHeightForWidth = Mathf.CeilToInt(newWidth / maxAspectRatio);
+			int maxHeightForWidth = Mathf.FloorToInt(newWidth / minAspectRatio);
 			newHeight = Mathf.Max(minHeight, Mathf.Clamp(newHeight, minHeightForWidth, maxHeightForWidth));
 		}
 	}

@@ -34,7 +34,7 @@ namespace GameData.Multiplayer.Parse
                 return;
             foreach (Exception exception in parseResponse.Exception.InnerExceptions) {
                 if (exception.Message != null) {
-                    Debug.LogError (exception.Message.ToString ());
+                    Debug.LogError (exception.Message);
                 }
                 if (exception is ParseException) {
                     Debug.LogError (((ParseException)exception).Code.ToString ());
