@@ -20,7 +20,7 @@ public class DebugViewFPS : DebugViewTextBase
 
 	private const int kMaxDeltaTimes = 30;
 
-	private Queue<float> _deltaTimes = new Queue<float>(30);
+	private Queue<float> _deltaTimes = new Queue<float>(kMaxDeltaTimes);
 
 	private float _prevRealTimeSinceStartup = -1f;
 
@@ -68,7 +68,7 @@ public class DebugViewFPS : DebugViewTextBase
 	/// </summary>
 	private void AddDeltaTimeToStore(float deltaTime)
 	{
-		if (_deltaTimes.Count == 30)
+		if (_deltaTimes.Count == kMaxDeltaTimes)
 		{
 			_deltaTimes.Dequeue();
 		}

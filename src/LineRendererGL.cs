@@ -75,8 +75,8 @@ public class LineRendererGL : MonoBehaviour
 					GL.MultMatrix(transform.localToWorldMatrix);
 				}
 			}
-			// GL.Begin(1) is GL.LINES, so the two vertices form one segment.
-			GL.Begin(1);
+			// GL.LINES makes the two vertices one segment.
+			GL.Begin(GL.LINES);
 			GL.Color(finalColor);
 			GL.Vertex(startPos);
 			GL.Vertex(endPos);

@@ -22,7 +22,7 @@ public class WindowSizeRestrictor : MonoBehaviour
 	[SerializeField]
 	private float _applyRestrictionsDelay = 0.25f;
 
-	private float _currChangeTime = -1f;
+	private float _currChangeTime = kInvalidCurrChangeTime;
 
 	private int _currChangeWidth;
 
@@ -71,7 +71,7 @@ public class WindowSizeRestrictor : MonoBehaviour
 			}
 			if (!(timeSinceCurrChange <= _applyRestrictionsDelay))
 			{
-				_currChangeTime = -1f;
+				_currChangeTime = kInvalidCurrChangeTime;
 				ApplyRestrictions(ref width, ref height);
 				Screen.SetResolution(width, height, fullscreen: false);
 				_prevWidth = width;
