@@ -208,9 +208,9 @@ public static class TaskExtensions
         TaskCompletionSource tcs = new TaskCompletionSource();
         // The source task's outcome, a fault or cancellation included, is passed on after one
         // frame.
-        self.ContinueWith((_1) => {
-            return TaskUtils.WaitOneFrame().ContinueWithOnMainThread((_2) => {
-                _1.ApplyToTCS(tcs);
+        self.ContinueWith((result) => {
+            return TaskUtils.WaitOneFrame().ContinueWithOnMainThread((_) => {
+                result.ApplyToTCS(tcs);
             });
         });
         return tcs.Task;
